@@ -14,7 +14,7 @@ namespace aeroLang
         private readonly string _categoryID;
         private readonly string _entryID;
         private readonly string _key;
-        private FrameworkElement _targetObject;
+        private DependencyObject _targetObject;
         private PropertyInfo _targetProperty;
         public MultiLanguage(string key)
         {
@@ -43,8 +43,9 @@ namespace aeroLang
                     MultiLanguageProvider.Instance.AddListener(this);
                     return (val);
                 }
-                _targetObject = (FrameworkElement)serviceProvider2.TargetObject;
-                _targetObject.Unloaded += _targetObject_Unloaded;
+                // Inline targets such as a Run are no FrameworkElement, but still get the text.
+                _targetObject = (DependencyObject)serviceProvider2.TargetObject;
+                if (_targetObject is FrameworkElement) { ((FrameworkElement)_targetObject).Unloaded += _targetObject_Unloaded; }
 
                 var p = (DependencyProperty)serviceProvider2.TargetProperty;
                 // InformCultureChanged sets this CLR property, which has the dependency property's

@@ -159,7 +159,7 @@ namespace aeroLang
         }
 
         /// <summary>
-        /// Returns entryID when the category or entry is unknown. Otherwise it picks the text whose
+        /// Returns entryID when the category or entry is unknown or has no texts. Otherwise it picks the text whose
         /// code equals the current two-letter name, so a "de-DE" column never matches. When there
         /// is no match, or the match is blank, it falls back to the first language column. Example:
         /// header "ID;en;de", row "btnOk;OK;Ok", culture fr gives "OK".
@@ -171,7 +171,7 @@ namespace aeroLang
             if (categoryEntry == null) { return entryID; }
             var languageEntry = categoryEntry.LanguageEntries.FirstOrDefault(it => it.ID == entryID);
             if (languageEntry == null) { return entryID; }
-            var languageText = languageEntry.LanguageTexts.Any(it => it.LanguageCode == CurrentCulture.TwoLetterISOLanguageName) ? languageEntry.LanguageTexts.First(it => it.LanguageCode == CurrentCulture.TwoLetterISOLanguageName) : languageEntry.LanguageTexts.First();
+            var languageText = languageEntry.LanguageTexts.Any(it => it.LanguageCode == CurrentCulture.TwoLetterISOLanguageName) ? languageEntry.LanguageTexts.First(it => it.LanguageCode == CurrentCulture.TwoLetterISOLanguageName) : languageEntry.LanguageTexts.FirstOrDefault();
             if (languageText == null) { return entryID; }
             if (languageText.Value.Trim() == "") { languageText = languageEntry.LanguageTexts.First(); }
             return languageText.Value;

@@ -45,7 +45,7 @@ namespace aeroLang
                 }
                 // Inline targets such as a Run are no FrameworkElement, but still get the text.
                 _targetObject = (DependencyObject)serviceProvider2.TargetObject;
-                if (_targetObject is FrameworkElement) { ((FrameworkElement)_targetObject).Unloaded += _targetObject_Unloaded; }
+                if (_targetObject is FrameworkElement element) { element.Unloaded += _targetObject_Unloaded; }
 
                 var p = (DependencyProperty)serviceProvider2.TargetProperty;
                 // InformCultureChanged sets this CLR property, which has the dependency property's

@@ -4,40 +4,36 @@ using System.Security.Cryptography;
 
 internal class CManHash : IDisposable {
     public CManHash() {
-        return;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool ComputeSHA512(byte* in_pBuffer, int in_pBufferSize, byte** out_ppBuffer, int* out_pBufferSize) {
         IntPtr intPtr;
-        bool bl;
-        byte[] numArray = null;
+        byte[] inputArray = null;
         bool flag = false;
         // A null input returns false and leaves both outputs untouched. out_ppBuffer is written
         // without a null check.
         if (in_pBuffer != null) {
-            intPtr = new IntPtr((void*)in_pBuffer);
-            numArray = new byte[in_pBufferSize];
-            Marshal.Copy(intPtr, numArray, 0, in_pBufferSize);
+            intPtr = new IntPtr(in_pBuffer);
+            inputArray = new byte[in_pBufferSize];
+            Marshal.Copy(intPtr, inputArray, 0, in_pBufferSize);
         }
-        if (numArray != null) {
+        if (inputArray != null) {
             // A SHA-512 digest is always 64 bytes, so length below is 64. A size of 0 still hashes
             // and succeeds.
-            byte[] numArray1 = (new SHA512Managed()).ComputeHash(numArray, 0, in_pBufferSize);
-            bl = false;
-            if (numArray1 != null) {
-                int length = (int)numArray1.Length;
+            byte[] hashArray = new SHA512Managed().ComputeHash(inputArray, 0, in_pBufferSize);
+            if (hashArray != null) {
+                int length = hashArray.Length;
                 void* pointer = Module1.kp((ulong)length);
                 out_ppBuffer[0] = (byte*)pointer;
-                Marshal.Copy(numArray1, 0, (IntPtr)pointer, length);
+                Marshal.Copy(hashArray, 0, (IntPtr)pointer, length);
                 // When out_pBufferSize is null this returns false, yet out_ppBuffer already holds
                 // the filled block.
                 if (out_pBufferSize != null) {
                     out_pBufferSize[0] = length;
-                    bl = true;
+                    flag = true;
                 }
             }
-            flag = bl;
         }
         return flag;
     }
@@ -46,7 +42,7 @@ internal class CManHash : IDisposable {
     unsafe private bool CopyByteArrayFromManagedToUnManaged(byte[] in_byteArray, byte** out_ppBuffer, int* out_pBufferSize) {
         bool flag = false;
         if (in_byteArray != null) {
-            int length = (int)in_byteArray.Length;
+            int length = in_byteArray.Length;
             void* pointer = Module1.kp((ulong)length);
             out_ppBuffer[0] = (byte*)pointer;
             Marshal.Copy(in_byteArray, 0, (IntPtr)pointer, length);
@@ -60,14 +56,14 @@ internal class CManHash : IDisposable {
     }
 
     unsafe private byte[] CopyByteArrayFromUnManagedToManaged(byte* in_pBuffer, int in_nBufferLen) {
-        byte[] numArray = null;
+        byte[] byteArray = null;
         // A null pointer yields null. A negative length throws on allocation.
         if (in_pBuffer != null) {
-            IntPtr intPtr = new IntPtr((void*)in_pBuffer);
-            numArray = new byte[in_nBufferLen];
-            Marshal.Copy(intPtr, numArray, 0, in_nBufferLen);
+            IntPtr intPtr = new IntPtr(in_pBuffer);
+            byteArray = new byte[in_nBufferLen];
+            Marshal.Copy(intPtr, byteArray, 0, in_nBufferLen);
         }
-        return numArray;
+        return byteArray;
     }
 
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {

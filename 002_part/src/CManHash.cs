@@ -24,7 +24,7 @@ internal class CManHash : IDisposable {
             byte[] hashArray = new SHA512Managed().ComputeHash(inputArray, 0, in_pBufferSize);
             if (hashArray != null) {
                 int length = hashArray.Length;
-                void* pointer = Module1.kp((ulong)length);
+                void* pointer = Module1.Allocate((ulong)length);
                 out_ppBuffer[0] = (byte*)pointer;
                 Marshal.Copy(hashArray, 0, (IntPtr)pointer, length);
                 // When out_pBufferSize is null this returns false, yet out_ppBuffer already holds
@@ -43,7 +43,7 @@ internal class CManHash : IDisposable {
         bool flag = false;
         if (in_byteArray != null) {
             int length = in_byteArray.Length;
-            void* pointer = Module1.kp((ulong)length);
+            void* pointer = Module1.Allocate((ulong)length);
             out_ppBuffer[0] = (byte*)pointer;
             Marshal.Copy(in_byteArray, 0, (IntPtr)pointer, length);
             // A null out_pBufferSize gives false after out_ppBuffer is set.

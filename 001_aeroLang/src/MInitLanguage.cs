@@ -61,8 +61,8 @@ namespace aeroLang
                 if (s == null) { return false; }
                 //auf tab abändern
                 s = s.Replace(';', '\t');
-                // challenge[0] is the ID column heading and is never used as a code.
-                string[] challenge = s.Split('\t');
+                // header[0] is the ID column heading and is never used as a code.
+                string[] header = s.Split('\t');
 
                 s = sr.ReadLine();
                 while (s != null)
@@ -82,9 +82,9 @@ namespace aeroLang
                             id = x; 
                             languageEntry = new LanguageEntry(id); 
                         }
-                        else if (column < challenge.Length)
+                        else if (column < header.Length)
                         {
-                            ltcode = challenge[column++].Trim();
+                            ltcode = header[column++].Trim();
                             if (ltcode != "")
                             {
                                 var languageText = new LanguageText { LanguageCode = ltcode, Value = x };

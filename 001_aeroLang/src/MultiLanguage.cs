@@ -31,9 +31,9 @@ namespace aeroLang
         {
             try
             {
-                var serviceProvider2 = (IProvideValueTarget)serviceProvider.GetService(typeof(IProvideValueTarget));
+                var provideValueTarget = (IProvideValueTarget)serviceProvider.GetService(typeof(IProvideValueTarget));
 
-                string tname = serviceProvider2.TargetObject.GetType().Name;
+                string tname = provideValueTarget.TargetObject.GetType().Name;
                 
                 // For SharedDp targets no object or property is kept. The value is returned, but
                 // later changes have nothing to set.
@@ -44,10 +44,10 @@ namespace aeroLang
                     return (val);
                 }
                 // Inline targets such as a Run are no FrameworkElement, but still get the text.
-                _targetObject = (DependencyObject)serviceProvider2.TargetObject;
+                _targetObject = (DependencyObject)provideValueTarget.TargetObject;
                 if (_targetObject is FrameworkElement element) { element.Unloaded += _targetObject_Unloaded; }
 
-                var p = (DependencyProperty)serviceProvider2.TargetProperty;
+                var p = (DependencyProperty)provideValueTarget.TargetProperty;
                 // InformCultureChanged sets this CLR property, which has the dependency property's
                 // name, through reflection.
                 _targetProperty = _targetObject.GetType().GetProperty(p.Name);
@@ -57,7 +57,7 @@ namespace aeroLang
             }
             // Den Fehler gleich der ersten zurück geben um vor allem den Versuch zu machen 
             // Kurz vor Weiterverarbeitung abzublocken.
-            catch (Exception) { return "$UNDEFINED$"; }
+            catch (Exception) { return MultiLanguageProvider.ErrorDisplayText; }
         }
 
         void _targetObject_Unloaded(object sender, RoutedEventArgs e)

@@ -53,7 +53,6 @@ namespace aeroLang
                 }
                 listener.InformCultureChanged();
             }
-            return;
         }
 
         /// <summary>
@@ -103,7 +102,7 @@ namespace aeroLang
         {
             foreach (var weakReference in _listeners.ToArray())
             {
-                if (weakReference.Target != (Object)listener) { continue; }
+                if (weakReference.Target != listener) { continue; }
                 _listeners.Remove(weakReference);
             }
         }
